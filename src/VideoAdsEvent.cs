@@ -1,0 +1,9 @@
+/// <summary>
+/// Tags a rewarded video request; TourScreen uses Fish.
+/// </summary>
+public enum VideoAdsEvent
+{
+    Help,
+    Charge,
+    Fish
+}
