@@ -235,7 +235,7 @@ public class Tower : BattleItem
         }
     }
 
-    public void PlayHelp(float delay)
+    public void PlayHelp(float delay = 0)
     {
         Rotate();
 
