@@ -654,8 +654,8 @@ public class Battle : MonoBehaviour
             case GameType.Level:
                 Level.Steps = CurrentMoves;
                 // A star means the best result so far is at or under par, so replays can earn the
-                // star but never take it away.
-                Level.BestSteps = Mathf.Min(Level.BestSteps, CurrentMoves);
+                // star but never take it away. BestSteps 0 means no record yet.
+                Level.BestSteps = Level.BestSteps == 0 ? CurrentMoves : Mathf.Min(Level.BestSteps, CurrentMoves);
                 Level.Star = Level.BestSteps <= TargetMoves;
                 GameData.Game.SavePrefs();
 

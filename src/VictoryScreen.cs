@@ -30,7 +30,7 @@ public class VictoryScreen : BaseScreen
     {
         if (Battle.Level == null)
         {
-            UI.ShowScreen("MainMenu");
+            UI.ShowScreen("MainScreen");
             return;
         }
         
