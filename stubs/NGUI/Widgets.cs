@@ -46,8 +46,10 @@ public class UIToggle : MonoBehaviour
 
     [SerializeField]
     private bool mValue;
+    private bool mStarted;
 
-    // onChange runs only when the value really changes.
+    // onChange runs only when the value really changes, and not before Start: until then the
+    // value is only stored.
     public bool value
     {
         get { return mValue; }
@@ -56,8 +58,14 @@ public class UIToggle : MonoBehaviour
             if (mValue == value)
                 return;
             mValue = value;
-            EventDelegate.Execute(onChange);
+            if (mStarted)
+                EventDelegate.Execute(onChange);
         }
+    }
+
+    public void Start()
+    {
+        mStarted = true;
     }
 
     public void OnClick()
