@@ -20,6 +20,7 @@ public static class Program
         }
         Debug.Log("Leaderboard: " + url + ", data: " + Application.persistentDataPath);
 
+        SceneBuilder.RealTime = true;
         SceneBuilder.Build(url);
         SceneBuilder.Run(1);
         string line;

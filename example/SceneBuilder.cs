@@ -302,12 +302,22 @@ public static class SceneBuilder
     // Host's part
 
     /// <summary>
+    /// Whether Run keeps pace with the clock, as a player's device does (the program); tests run
+    /// frames as fast as they can.
+    /// </summary>
+    public static bool RealTime;
+
+    /// <summary>
     /// Runs frames of FrameTime for that many seconds.
     /// </summary>
     public static void Run(float seconds)
     {
         for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--)
+        {
             Host.RunFrame(FrameTime);
+            if (RealTime)
+                System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+        }
     }
 
     /// <summary>
