@@ -10,7 +10,6 @@ namespace UnityEngine
         private class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -43,12 +42,6 @@ namespace UnityEngine
             return Prefs.Ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            float value;
-            return Prefs.Floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             string value;
@@ -61,12 +54,6 @@ namespace UnityEngine
             Prefs.Ints[key] = value;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            Prefs.Floats[key] = value;
-        }
-
         public static void SetString(string key, string value)
         {
             DeleteKey(key);
@@ -75,13 +62,12 @@ namespace UnityEngine
 
         public static bool HasKey(string key)
         {
-            return Prefs.Ints.ContainsKey(key) || Prefs.Floats.ContainsKey(key) || Prefs.Strings.ContainsKey(key);
+            return Prefs.Ints.ContainsKey(key) || Prefs.Strings.ContainsKey(key);
         }
 
         public static void DeleteKey(string key)
         {
             Prefs.Ints.Remove(key);
-            Prefs.Floats.Remove(key);
             Prefs.Strings.Remove(key);
         }
 
@@ -89,7 +75,6 @@ namespace UnityEngine
         {
             sStore = Prefs;
             sStore.Ints.Clear();
-            sStore.Floats.Clear();
             sStore.Strings.Clear();
         }
 

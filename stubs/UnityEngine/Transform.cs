@@ -18,16 +18,6 @@ namespace UnityEngine
             set { SetParent(value, false); }
         }
 
-        public int childCount
-        {
-            get { return mChildren.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return mChildren[index];
-        }
-
         public Vector3 position
         {
             get { return mParent is null ? localPosition : mParent.position + Vector3.Scale(mParent.lossyScale, localPosition); }
