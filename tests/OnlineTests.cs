@@ -16,12 +16,13 @@ public class OnlineTests : GameTest
         }
     }
 
-    // Starts against the stand-in and waits for the two top lists asked at sign-in.
+    // Starts against the stand-in and waits for the two top lists asked at sign-in; the first
+    // connection of a run takes longer.
     void StartOnline()
     {
         int track = GameData.Tournament.UpdateTrack;
         StartGame(true);
-        Assert.True(RunUntil(() => GameData.Tournament.UpdateTrack >= track + 2));
+        Assert.True(RunUntil(() => GameData.Tournament.UpdateTrack >= track + 2, 60));
     }
 
     static T Screen<T>(string name) where T : Component
@@ -179,7 +180,7 @@ public class OnlineTests : GameTest
     {
         StartOnline();
         PlayLevel(1);
-        RunUntil(() => false, 2);
+        RunUntil(() => false, 4);
 
         var fresh = Path.Combine(DataPath, "fresh");
         Directory.CreateDirectory(fresh);
