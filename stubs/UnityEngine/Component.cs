@@ -23,11 +23,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObject.GetComponents<T>();
@@ -109,11 +104,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Host.invokes.RemoveAll(i => i.Target == this && i.Method == methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            Host.invokes.RemoveAll(i => i.Target == this);
         }
     }
 }

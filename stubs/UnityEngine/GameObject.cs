@@ -86,11 +86,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.Find(c => type.IsInstanceOfType(c));
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
