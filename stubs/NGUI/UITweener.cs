@@ -95,14 +95,7 @@ public class TweenScale : UITweener
     }
 }
 
+// The stand-in Transform has no rotation, so this tween only keeps time.
 public class TweenRotation : UITweener
 {
-    public Vector3 from;
-    public Vector3 to;
-
-    // The stand-in Transform has no rotation: the angles are only worked out here.
-    public Vector3 value
-    {
-        get { return Vector3.Lerp(from, to, mFactor); }
-    }
 }
