@@ -230,7 +230,7 @@ public class BattleInput : MonoBehaviour
 		if (BattleItem.Selected!=null)
 		{
             DeselectItem(BattleItem.Selected);
-            if (BattleItem.Selected is Box && !Battle.ValidateTowerPosition(BattleItem.Selected.x, BattleItem.Selected.y, 1))
+            if (BattleItem.Selected is Box && !Battle.ValidateTowerPosition(BattleItem.Selected.x, BattleItem.Selected.y, 2))
             {
                 Notification.Show("Низя так!");
                 return;
@@ -238,7 +238,6 @@ public class BattleInput : MonoBehaviour
 			if (Tower.Selected==null)
 				BattleItem.Selected = Battle.ReplaceItem(BattleItem.Selected,false);
             
-			// The cross tower uses radius 2, but its position was checked with radius 1 above.
 			Tower.Selected.Radius = 2;
 			Tower.Selected.Forward = true;			
 			Tower.Selected.Cross = true;

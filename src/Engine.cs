@@ -153,8 +153,6 @@ public class Engine : MonoBehaviour {
 		
 		GoogleAnalyticsV4.instance.StartSession();
 
-		InitAds();
-
 		_rateSkip = PlayerPrefs.GetInt ("rate", 3);
 
 		if (_rateSkip > 0) {
@@ -169,6 +167,8 @@ public class Engine : MonoBehaviour {
 		PlayerPrefs.SetInt ("gamestart", _gameStart);
 
 		PlayerPrefs.Save ();
+
+		InitAds();
 
 		AuthSocialGame();
 	}

@@ -124,6 +124,12 @@ public class EditorTests : GameTest
         Assert.Equal("Низя так!", Note());
         Assert.IsType<Box>(Battle.Instance.Boxes[0, 0]);
         SceneBuilder.Tap(0, 0);
+        // A cross turns two rings, so one box from the edge is too near.
+        SceneBuilder.Run(2);
+        Paint(1, 1, "OnSelectTowerCross");
+        Assert.Equal("Низя так!", Note());
+        Assert.IsType<Box>(Battle.Instance.Boxes[1, 1]);
+        SceneBuilder.Tap(1, 1);
         for (int y = 0; y < 5; y++)
             Paint(2, y, "OnSelectOrange");
         Paint(1, 2, "OnSelectTowerX");

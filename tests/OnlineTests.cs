@@ -173,6 +173,7 @@ public class OnlineTests : GameTest
 
         Engine.Instance.ResetAchievements();
         Assert.False(GameData.Achievements.Completed(FillshapeGPG.achievement_great_start));
+        Assert.Equal(0, Engine.User.Achivements);
     }
 
     [Fact]

@@ -144,7 +144,7 @@ namespace GameData
 			PlayerPrefs.Save();
 		}
 
-		static void Count()
+		internal static void Count()
 		{
 			int count = 0;
 
@@ -178,6 +178,7 @@ namespace GameData
 		public void ResetAchievement()
 		{
 			Completed = false;
+			Achievements.Count();
 		}
 	}
 }
