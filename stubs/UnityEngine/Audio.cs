@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioClip, AudioSource and Animation (UnityEngine): silent, but timed by the frame loop.
+// Stand-in for Unity's AudioClip, AudioSource and Animation (UnityEngine): timed by the frame loop, each sound started logged.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -26,8 +26,10 @@ namespace UnityEngine
 
         public void Play()
         {
-            if (clip != null)
-                mEndTime = Time.time + clip.length;
+            if (clip == null)
+                return;
+            mEndTime = Time.time + clip.length;
+            Log(clip, volume);
         }
 
         public void Stop()
@@ -37,8 +39,15 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip shot, float volumeScale = 1f)
         {
-            if (shot != null)
-                mEndTime = Mathf.Max(mEndTime, Time.time + shot.length);
+            if (shot == null)
+                return;
+            mEndTime = Mathf.Max(mEndTime, Time.time + shot.length);
+            Log(shot, volume * volumeScale);
+        }
+
+        private void Log(AudioClip sound, float at)
+        {
+            Debug.Log("Audio: " + sound.name + " at " + at.ToString("0.##") + (mute ? ", muted" : ""));
         }
     }
 

@@ -56,8 +56,9 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        // Tests set this to play without a network.
-        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // INTERNET=off starts without a network; tests set this too.
+        public static NetworkReachability internetReachability = Environment.GetEnvironmentVariable("INTERNET") == "off"
+            ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 
         // The folder named by PERSISTENT_DATA_PATH, else ./data.
         public static string persistentDataPath

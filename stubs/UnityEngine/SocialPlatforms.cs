@@ -107,13 +107,17 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            Achievement a;
-            if (!sAchievements.TryGetValue(achievementID, out a))
-                sAchievements[achievementID] = a = new Achievement { id = achievementID };
-            a.percentCompleted = progress;
+            // A signed-out platform keeps nothing and answers false.
+            if (localUser.authenticated)
+            {
+                Achievement a;
+                if (!sAchievements.TryGetValue(achievementID, out a))
+                    sAchievements[achievementID] = a = new Achievement { id = achievementID };
+                a.percentCompleted = progress;
+            }
             Debug.Log("Social: achievement " + achievementID + " at " + progress);
             if (callback != null)
-                callback(true);
+                callback(localUser.authenticated);
         }
 
         public static void LoadAchievements(Action<IAchievement[]> callback)
