@@ -59,7 +59,10 @@ public static class SceneBuilder
 
     static void BuildScreens(GameObject ui)
     {
-        Add<BaseScreen>(ui, "MainScreen", false);
+        var complexity = Add<ComplexityControl>(Add<BaseScreen>(ui, "MainScreen", false), "Complexity");
+        complexity.Names = new[] { "lng_character_1", "lng_character_2", "lng_character_3" };
+        complexity.Characters = new[] { "character_1", "character_2", "character_3" };
+        complexity.ComplexityConts = new[] { 1f, 2f, 3f };
 
         var stage = Add<StageScreen>(ui, "StageScreen", false);
         stage.Stages = new[] { "stage_1", "stage_2" };
@@ -87,12 +90,12 @@ public static class SceneBuilder
         Add<VictoryScreen>(ui, "Victory", false);
         Add<TourScreen>(ui, "OnlineScreen", false);
         var tour = Add<TournamentTopScreen>(ui, "TournamentTopScreen", false);
-        tour.TopList = TopList(tour, out tour.Shower);
+        tour.TopList = TopList(tour, out tour.Shower, out tour.UserScore, out tour.UserPlace);
         Add<BaseScreen>(ui, "EndChalangeScreen", false);
         Add<BlizStartScreen>(ui, "BlizStartScreen", false);
-        Add<BlizEndScreen>(ui, "BlizEndScreen", false);
+        Marker(Add<BlizEndScreen>(ui, "BlizEndScreen", false), "NewGame").AddComponent<StartBattleGenerate>();
         var top = Add<ProfileTopScreen>(ui, "ProfileTopScreen", false);
-        top.TopList = TopList(top, out top.Shower);
+        top.TopList = TopList(top, out top.Shower, out top.UserScore, out top.UserPlace);
 
         var profile = Add<ProfileScreen>(ui, "ProfileScreen", false);
         profile.Items = new AvatarListItem[GameData.Avatars.items.Length];
@@ -195,17 +198,23 @@ public static class SceneBuilder
             Add<BaseWindow>(ui, name, false);
     }
 
-    static TopListItem[] TopList(Component screen, out UIControlsShower shower)
+    // The shower reveals the player's row and place, then the list's rows.
+    static TopListItem[] TopList(Component screen, out UIControlsShower shower, out TopListItem userScore, out UILabel userPlace)
     {
         shower = Add<UIControlsShower>(screen, "TopList");
         shower.NativeControl = true;
-        shower.Settings = new UIControlSettings[10];
+        userScore = Add<TopListItem>(screen, "UserScore");
+        userPlace = Add<UILabel>(screen, "UserPlace");
+        var controls = new List<GameObject> { userScore.gameObject, userPlace.gameObject };
         var rows = new TopListItem[10];
         for (int i = 0; i < rows.Length; i++)
         {
             rows[i] = Add<TopListItem>(shower, "Row" + (i + 1));
-            shower.Settings[i] = new UIControlSettings { Control = rows[i].gameObject, Delay = 0.05f * i };
+            controls.Add(rows[i].gameObject);
         }
+        shower.Settings = new UIControlSettings[controls.Count];
+        for (int i = 0; i < controls.Count; i++)
+            shower.Settings[i] = new UIControlSettings { Control = controls[i], Delay = 0.05f * i };
         return rows;
     }
 

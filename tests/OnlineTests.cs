@@ -132,6 +132,7 @@ public class OnlineTests : GameTest
             tab();
             SceneBuilder.Run(0.5f);
             Assert.True(top.TopList[0].gameObject.activeSelf);
+            Assert.False(top.TopList[1].gameObject.activeSelf);
             Assert.Equal(Engine.User.Name, top.TopList[0].Name.text);
             Assert.Equal("1", top.TopList[0].Score.text);
             Assert.Equal("1.", top.UserPlace.text);
