@@ -13,13 +13,6 @@ public class EventDelegate
         mCallback = call;
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        var del = new EventDelegate(callback);
-        list.Add(del);
-        return del;
-    }
-
     // Runs a copy of the list, so callbacks may add to it; oneShot delegates are taken out first.
     public static void Execute(List<EventDelegate> list)
     {

@@ -43,6 +43,5 @@ public class UICamera : MonoBehaviour
                 mCamera = new GameObject("UICamera").AddComponent<Camera>();
             return mCamera;
         }
-        set { mCamera = value; }
     }
 }

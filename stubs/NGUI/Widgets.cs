@@ -13,8 +13,6 @@ public class UIBasicSprite : MonoBehaviour
     {
         Nothing,
         Horizontally,
-        Vertically,
-        Both,
     }
 
     public Flip flip = Flip.Nothing;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject (UnityEngine): components in order, active state, Find and SendMessage.
+// Stand-in for Unity's GameObject (UnityEngine): components in order, active state and SendMessage.
 using System;
 using System.Collections.Generic;
 
@@ -8,10 +8,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         private bool mActive = true;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -124,40 +120,6 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
                 Host.Call(c, methodName, value);
-        }
-
-        // Finds an active object by name, or by path from a root ("UI/MainScreen").
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject root in Host.roots.ToArray())
-            {
-                GameObject found = parts.Length > 1
-                    ? (root.name == parts[0] ? FindPath(root.transform, parts) : null)
-                    : FindByName(root, name);
-                if (found != null && found.activeInHierarchy)
-                    return found;
-            }
-            return null;
-        }
-
-        private static GameObject FindPath(Transform t, string[] parts)
-        {
-            Transform found = t.Find(string.Join("/", parts, 1, parts.Length - 1));
-            return found == null ? null : found.gameObject;
-        }
-
-        private static GameObject FindByName(GameObject go, string name)
-        {
-            if (go.name == name && go.activeInHierarchy)
-                return go;
-            foreach (Transform child in go.transform)
-            {
-                GameObject found = FindByName(child.gameObject, name);
-                if (found != null)
-                    return found;
-            }
-            return null;
         }
     }
 }
