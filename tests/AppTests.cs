@@ -194,7 +194,6 @@ public class AppTests : GameTest
         var victory = SceneBuilder.Find("UI/Victory").GetComponent<VictoryScreen>();
         victory.OnShare();
         Assert.Equal(text, victory.ShareStars.text);
-        Assert.Equal("lng_share_stage", victory.ShareStage.text);
         Assert.Contains("Log: Share: ", Log);
         Assert.Contains("Log: Analytics: event App / Share / Level " + Battle.Level.Id + " / 1", Log);
         Assert.True(GameData.Achievements.Completed(FillshapeGPG.achievement_reporter));

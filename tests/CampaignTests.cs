@@ -72,6 +72,22 @@ public class CampaignTests : GameTest
         boxes = Campaign.LevelBoxes();
         Assert.True(boxes[0].IsStar && boxes[1].IsOpen && !boxes[2].IsOpen);
         Assert.Equal(1, GameData.Game.Stages[0].Levels[0].Steps);
+
+        // A win over par leaves no star; a later one at par earns it.
+        var level = GameData.Game.Stages[0].Levels[2];
+        var towers = Campaign.Open(level).TowerHelp.ToArray();
+        for (int i = 0; i < 8; i++)
+            Campaign.Turn(towers[1]);
+        foreach (var tower in towers)
+            Campaign.Turn(tower);
+        Assert.True(RunUntil(() => UI.CurrentScreen.Name == "Victory"));
+        Assert.False(level.Star);
+        Assert.Equal(10, level.BestSteps);
+        foreach (var tower in Campaign.Open(level).TowerHelp.ToArray())
+            Campaign.Turn(tower);
+        Assert.True(RunUntil(() => UI.CurrentScreen.Name == "Victory"));
+        Assert.True(level.Star);
+        Assert.Equal(2, level.BestSteps);
     }
 
     [Fact]

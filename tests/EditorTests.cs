@@ -94,8 +94,13 @@ public class EditorTests : GameTest
 
         UI.ShowScreen("EditorScreen");
         var clone = LevelData.All.Single(l => l != level);
-        Assert.Equal(level.Types, clone.Types);
-        OpenLevel(clone).RemoveLevel();
+        Assert.NotEqual(level.Id, clone.Id);
+        Assert.Equal(new object[] { level.EditorFolder, 5, 5 }, new object[] { clone.EditorFolder, clone.Width, clone.Height });
+        var cloneViewer = OpenLevel(clone);
+        cloneViewer.StartLevel();
+        Assert.Equal(board, SceneBuilder.Board());
+        cloneViewer.RemoveLevel();
+        Assert.Equal("EditorScreen", UI.CurrentScreen.Name);
         Assert.False(PlayerPrefs.HasKey("el_" + clone.Id));
         Assert.Null(LevelData.Selected);
 

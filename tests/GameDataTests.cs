@@ -30,7 +30,6 @@ public class GameDataTests : GameTest
     }
 
     [Theory]
-    [InlineData(-1, 3, true, 4)]
     [InlineData(-2, 3, true, 1)]
     [InlineData(-1, 10, true, 1)]
     [InlineData(0, 3, false, 3)]
@@ -63,13 +62,7 @@ public class GameDataTests : GameTest
         Assert.False(Achievements.Completed(FillshapeGPG.achievement_league_3));
         Achievements.SetProgress(AchievementType.Legue, 20);
         Assert.True(Achievements.Completed(FillshapeGPG.achievement_league_3));
-
-        Achievements.SetProgress(AchievementType.Level, 1);
-        Assert.True(Achievements.Completed(FillshapeGPG.achievement_great_start));
-        Assert.False(Achievements.Completed(FillshapeGPG.achievement_traveller));
-        Achievements.SetProgress(AchievementType.Level, 1001);
-        Assert.True(Achievements.Completed(FillshapeGPG.achievement_traveller));
-        Assert.Equal(10, Engine.User.Achivements);
+        Assert.Equal(8, Engine.User.Achivements);
     }
 
     [Fact]

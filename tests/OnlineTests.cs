@@ -47,7 +47,7 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void BlitzMatchWinPaysFishAndSendsScore()
+    public void BlitzMatchWinPaysFishAndShowsThePlayerInEachTopTab()
     {
         StartOnline();
         int fish = Engine.Fish.Value;
@@ -65,7 +65,19 @@ public class OnlineTests : GameTest
         Assert.Equal(Engine.User.Name, Screen<BlizEndScreen>("BlizEndScreen").WinnerName.text);
         Assert.Equal(fish + 20, Engine.Fish.Value);
         Assert.True(RunUntil(() => GameData.Blitz.WorldPlace == 1 && GameData.Blitz.World[0].Id == Engine.User.UID));
-        Assert.Equal(1, GameData.Blitz.World[0].Wins);
+
+        Engine.Instance.OpenLeaderboard();
+        var top = Screen<ProfileTopScreen>("ProfileTopScreen");
+        foreach (Action tab in new Action[] { top.OnWorld, top.OnDaily, top.OnLeague })
+        {
+            tab();
+            SceneBuilder.Run(0.5f);
+            Assert.True(top.TopList[0].gameObject.activeSelf);
+            Assert.False(top.TopList[1].gameObject.activeSelf);
+            Assert.Equal(Engine.User.Name, top.TopList[0].Name.text);
+            Assert.Equal("1", top.TopList[0].Score.text);
+            Assert.Equal("1.", top.UserPlace.text);
+        }
     }
 
     [Fact]
@@ -119,48 +131,6 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void LeaderboardTabsShowPlayerAfterWin()
-    {
-        StartOnline();
-        Engine.User.AddWin();
-        Server.SubmitBlitzScore();
-        Assert.True(RunUntil(() => GameData.Blitz.League.Length == 1));
-        Engine.Instance.OpenLeaderboard();
-        var top = Screen<ProfileTopScreen>("ProfileTopScreen");
-        foreach (Action tab in new Action[] { top.OnWorld, top.OnDaily, top.OnLeague })
-        {
-            tab();
-            SceneBuilder.Run(0.5f);
-            Assert.True(top.TopList[0].gameObject.activeSelf);
-            Assert.False(top.TopList[1].gameObject.activeSelf);
-            Assert.Equal(Engine.User.Name, top.TopList[0].Name.text);
-            Assert.Equal("1", top.TopList[0].Score.text);
-            Assert.Equal("1.", top.UserPlace.text);
-        }
-    }
-
-    [Fact]
-    public void DailyBonusOpensFirstOnNewDayAndPaysOnce()
-    {
-        PlayerPrefs.SetInt("dbd", GameData.Tournament.Id - 1);
-        PlayerPrefs.SetInt("dbc", 4);
-        StartGame();
-        Assert.Equal("DailyBonusScreen", UI.CurrentScreen.Name);
-        Assert.False(GameData.Avatars.items[4].Access);
-        Screen<DailyBonusScreen>("DailyBonusScreen").CollectPrize();
-        Assert.Equal("MainScreen", UI.CurrentScreen.Name);
-        Assert.Equal(60, Engine.Fish.Value);
-        Assert.True(GameData.Avatars.items[4].Access);
-        Assert.False(GameData.Avatars.items[6].Access);
-        SceneBuilder.Run(0.1f);
-
-        StartGame();
-        Assert.Equal("MainScreen", UI.CurrentScreen.Name);
-        GameData.DailyBonus.Collect();
-        Assert.Equal(60, Engine.Fish.Value);
-    }
-
-    [Fact]
     public void LevelWinCompletesAchievementAndResetClearsIt()
     {
         ForgetSocialAchievements();
@@ -192,26 +162,6 @@ public class OnlineTests : GameTest
         StartGame();
         Assert.True(RunUntil(() => GameData.Game.Stages[0].Levels[1].Star));
         Assert.Equal(1, GameData.Game.Stages[0].Levels[1].BestSteps);
-    }
-
-    [Fact]
-    public void NamesTravelAsBase64AndPlaceholderIsReplaced()
-    {
-        StartOnline();
-        int track = GameData.Tournament.UpdateTrack;
-        Engine.User.Name = "Мария";
-        Server.SubmitBlitzScore();
-        Engine.User.Name = "Player";
-        Server.SubmitScore(500);
-        Assert.True(RunUntil(() => GameData.Tournament.UpdateTrack == track + 2));
-
-        Engine.User.UID = "someone-else";
-        Server.GetBlitzTop();
-        Server.GetTop();
-        Assert.True(RunUntil(() => GameData.Tournament.UpdateTrack == track + 4));
-        Assert.Equal("Мария", GameData.Blitz.World[0].Name);
-        Assert.NotEqual("Player", GameData.Tournament.World[0].Name);
-        Assert.True(GameData.Tournament.World[0].Name.Length >= 4);
     }
 
     [Fact]

@@ -4,16 +4,26 @@ using Xunit;
 public class StartTests : GameTest
 {
     [Fact]
-    public void StartOpensDailyBonusThenMainScreenWithProfileAndFish()
+    public void StartOpensDailyBonusOnNewDayWhichPaysOnceThenMainScreen()
     {
+        PlayerPrefs.SetInt("dbd", GameData.Tournament.Id - 1);
+        PlayerPrefs.SetInt("dbc", 4);
         StartGame();
-
         Assert.Equal("DailyBonusScreen", UI.CurrentScreen.Name);
         Assert.Equal(10, Engine.Fish.Value);
         Assert.Equal("LocalPlayer", Engine.User.Name);
+        Assert.False(GameData.Avatars.items[4].Access);
 
         UI.CurrentScreen.GetComponent<DailyBonusScreen>().CollectPrize();
         Assert.Equal("MainScreen", UI.CurrentScreen.Name);
-        Assert.Equal(20, Engine.Fish.Value);
+        Assert.Equal(60, Engine.Fish.Value);
+        Assert.True(GameData.Avatars.items[4].Access);
+        Assert.False(GameData.Avatars.items[6].Access);
+        SceneBuilder.Run(0.1f);
+
+        StartGame();
+        Assert.Equal("MainScreen", UI.CurrentScreen.Name);
+        GameData.DailyBonus.Collect();
+        Assert.Equal(60, Engine.Fish.Value);
     }
 }
