@@ -86,9 +86,8 @@ public static class Program
                     return SceneBuilder.Tap(x, y) ? "" : "nothing to tap at " + x + " " + y + "\n";
 
                 case "type":
-                    var label = go.GetComponent<UILabel>();
-                    if (label == null)
-                        label = go.GetComponentInChildren<UILabel>(true);
+                    // The object's own label comes first.
+                    var label = go.GetComponentInChildren<UILabel>(true);
                     if (label == null)
                         return "error: no label at " + words[1] + "\n";
                     label.text = line.Trim().Substring(4).Trim().Substring(words[1].Length).Trim();
