@@ -27,7 +27,7 @@ namespace UnityEngine
             get { return mParent is null ? localScale : Vector3.Scale(mParent.lossyScale, localScale); }
         }
 
-        // Keeps the local values.
+        // Keeps the local values; every caller passes worldPositionStays false.
         public void SetParent(Transform newParent, bool worldPositionStays = false)
         {
             if (ReferenceEquals(newParent, mParent))
