@@ -66,6 +66,11 @@ public class OnlineTests : GameTest
         Assert.Equal(fish + 20, Engine.Fish.Value);
         Assert.True(RunUntil(() => GameData.Blitz.WorldPlace == 1 && GameData.Blitz.World[0].Id == Engine.User.UID));
 
+        SceneBuilder.Find("UI/BlizEndScreen/NewGame").SendMessage("OnClick");
+        Assert.Equal("GameScreen", UI.CurrentScreen.Name);
+        Assert.Null(LevelData.Selected);
+        Assert.True(Battle.Instance.CheckVictory() < 0);
+
         Engine.Instance.OpenLeaderboard();
         var top = Screen<ProfileTopScreen>("ProfileTopScreen");
         foreach (Action tab in new Action[] { top.OnWorld, top.OnDaily, top.OnLeague })

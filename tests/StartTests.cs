@@ -19,6 +19,15 @@ public class StartTests : GameTest
         Assert.Equal(60, Engine.Fish.Value);
         Assert.True(GameData.Avatars.items[4].Access);
         Assert.False(GameData.Avatars.items[6].Access);
+
+        var complexity = SceneBuilder.Find("UI/MainScreen/Complexity").GetComponent<ComplexityControl>();
+        complexity.Prev();
+        Assert.Equal("lng_character_1", complexity.Label.text);
+        for (int i = 0; i < 3; i++)
+            complexity.Next();
+        Assert.Equal("lng_character_3", complexity.Label.text);
+        complexity.Prev();
+        Assert.Equal("lng_character_2", complexity.Label.text);
         SceneBuilder.Run(0.1f);
 
         StartGame();
