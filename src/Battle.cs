@@ -1008,7 +1008,7 @@ public class Battle : MonoBehaviour
                 int last = Moves.Count - 1;
                 Moves[last].GeneratorRotate(true);
                 Moves.RemoveAt(last);
-                TowerHelp.RemoveAt(last);
+                TowerHelp.RemoveAt(TowerHelp.Count - 1);
                 CurrentMoves--;
             }
             else

@@ -27,9 +27,9 @@ public class EditorLevelItem : MonoBehaviour
 		{
 			_change = Level.Change;
 			Name.text = Level.Name.ToUpper();
-			// Averages are shown scaled by 9 and rounded. The viewer scales by 10 instead.
-			Stars.text = (Level.AverageStars*9f).ToString("0");
-			Complexity.text = (Level.AverageComplexity*9f).ToString("0");
+			// Averages are shown scaled by 10 and rounded, as in the viewer.
+			Stars.text = (Level.AverageStars*10f).ToString("0");
+			Complexity.text = (Level.AverageComplexity*10f).ToString("0");
 			Icon.spriteName = Level.ToBuild ? ICO_DEFAULT_FILE : ICO_FILE;
 		}
 	}

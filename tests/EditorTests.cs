@@ -93,6 +93,8 @@ public class EditorTests : GameTest
         viewer.CloneLevel();
 
         UI.ShowScreen("EditorScreen");
+        SceneBuilder.Run(0.1f);
+        Assert.Equal("7", Shown<EditorLevelItem>(EditorScreen.Instance.LevelPull, i => i.Level == level).Stars.text);
         var clone = LevelData.All.Single(l => l != level);
         Assert.NotEqual(level.Id, clone.Id);
         Assert.Equal(new object[] { level.EditorFolder, 5, 5 }, new object[] { clone.EditorFolder, clone.Width, clone.Height });
@@ -120,7 +122,7 @@ public class EditorTests : GameTest
     }
 
     [Fact]
-    public void TowersNeedRoomAroundThemAndXNeedsY()
+    public void TowersNeedRoomAroundThemXNeedsYAndUndoAfterResetDropsTheLastRecordedTurn()
     {
         StartGame();
         UI.ShowScreen("EditorScreen");
@@ -144,6 +146,14 @@ public class EditorTests : GameTest
         Paint(3, 2, "OnSelectTowerY");
         Battle.Instance.EditorNextStage();
         Assert.Equal(GameType.EditorStageTwo, Battle.Type);
+
+        var x = Battle.Instance.Boxes[1, 2];
+        SceneBuilder.Run(0.1f);
+        Assert.True(SceneBuilder.Tap(1, 2));
+        Battle.Instance.OnResetGame();
+        Assert.True(SceneBuilder.Tap(3, 2));
+        Battle.Instance.OnPlayerMoveBack();
+        Assert.Same(x, Battle.Instance.TowerHelp.Single());
     }
 
     [Fact]
