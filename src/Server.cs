@@ -134,7 +134,7 @@ public class Server
             GameData.Tournament.World[i] = new GameData.TournamentUser()
             {
                 Id = world[i].ToStr("uid"),
-                Name = DecodeName(world[i].ToStr("uname", "Player")),
+                Name = DecodeName(world[i].ToStr("uname", EncodeName("Player"))),
                 Score = world[i].ToInt("uscore"),
                 Avatar = GameData.Avatars.items[world[i].ToInt("uavatar")],
             };
@@ -162,7 +162,7 @@ public class Server
             GameData.Tournament.Friends[i] = new GameData.TournamentUser()
             {
                 Id = friends[i].ToStr("uid"),
-                Name = DecodeName(friends[i].ToStr("uname", "unknown")),
+                Name = DecodeName(friends[i].ToStr("uname", EncodeName("unknown"))),
                 Score = friends[i].ToInt("uscore"),
                 Avatar = GameData.Avatars.items[friends[i].ToInt("uavatar")],
             };
@@ -271,7 +271,7 @@ public class Server
             top[i] = new GameData.BlitzUser()
             {
                 Id = hash[i].ToStr("uid"),
-                Name = DecodeName(hash[i].ToStr("uname", "Player")),
+                Name = DecodeName(hash[i].ToStr("uname", EncodeName("Player"))),
                 Wins = hash[i].ToInt("uwins"),
                 DailyWins = hash[i].ToInt("udailywins"),
                 League = hash[i].ToInt("uleague"),

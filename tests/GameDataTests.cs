@@ -15,7 +15,7 @@ public class GameDataTests : GameTest
 
     static Hashtable Row(string uid, string name, int avatar, string key = "uscore", int value = 1)
     {
-        return new Hashtable { { "uid", uid }, { "uname", Convert.ToBase64String(Encoding.UTF8.GetBytes(name)) }, { "uavatar", avatar }, { key, value } };
+        return new Hashtable { { "uid", uid }, { "uname", name == null ? null : Convert.ToBase64String(Encoding.UTF8.GetBytes(name)) }, { "uavatar", avatar }, { key, value } };
     }
 
     [Fact]
@@ -71,22 +71,24 @@ public class GameDataTests : GameTest
         var me = Engine.User.UID;
         Engine.User.Name = "Me";
         Answer("UpdateTop", new Hashtable { { "user", null }, { "winner", null },
-            { "world", new ArrayList { Row("a", "Player", 2, "uscore", 50), Row(me, "Old", 3, "uscore", 40) } } });
+            { "world", new ArrayList { Row("a", "Player", 2, "uscore", 50), Row(me, "Old", 3, "uscore", 40), Row("b", null, 1) } } });
         Assert.Equal(0, Tournament.Place);
         Assert.Equal("", Tournament.WinnerId);
         Assert.NotEmpty(Tournament.WinnerName);
         Assert.NotEqual("Player", Tournament.World[0].Name);
         Assert.Same(Avatars.items[2], Tournament.World[0].Avatar);
         Assert.Equal("Me", Tournament.World[1].Name);
+        Assert.NotEmpty(Tournament.World[2].Name);
         Assert.Empty(Tournament.Friends);
 
         Answer("UpdateTop", new Hashtable { { "user", new Hashtable { { "uscore", 700 }, { "tid", 5 } } }, { "uplace", 3 },
-            { "winner", Row("w", "Мария", 3) }, { "world", new ArrayList() }, { "friends", new ArrayList { Row("f", "Ann", 1) } } });
+            { "winner", Row("w", "Мария", 3) }, { "world", new ArrayList() }, { "friends", new ArrayList { Row("f", "Ann", 1), Row("g", null, 1) } } });
         Assert.Equal(new[] { 700, 3, 5 }, new[] { Tournament.Score, Tournament.Place, Tournament.TournamentId });
         Assert.Equal("Мария", Tournament.WinnerName);
         Assert.Same(Avatars.items[3], Tournament.WinnerAvatar);
         Assert.False(Tournament.IsWinner);
         Assert.Equal("Ann", Tournament.Friends[0].Name);
+        Assert.NotEqual("unknown", Tournament.Friends[1].Name);
 
         try
         {
@@ -107,12 +109,13 @@ public class GameDataTests : GameTest
     {
         var me = Engine.User.UID;
         Engine.User.Name = "Me";
-        var rows = new ArrayList { Row("a", "Player", 2, "uwins", 9), Row(me, "Old", 3, "uwins", 4) };
+        var rows = new ArrayList { Row("a", "Player", 2, "uwins", 9), Row(me, "Old", 3, "uwins", 4), Row("b", null, 1, "uwins", 1) };
         Answer("UpdateBlitzTop", new Hashtable { { "user", null }, { "world_place", 2 }, { "world", rows }, { "daily", new ArrayList() }, { "league", rows } });
         Assert.Equal(0, Blitz.WorldPlace);
         Assert.NotEqual("Player", Blitz.World[0].Name);
         Assert.Equal(new[] { 9, 4 }, new[] { Blitz.League[0].Wins, Blitz.League[1].Wins });
         Assert.Equal("Me", Blitz.World[1].Name);
+        Assert.NotEqual("Player", Blitz.League[2].Name);
         Assert.False(Achievements.Completed(FillshapeGPG.achievement_winner));
 
         Answer("UpdateBlitzTop", new Hashtable { { "user", rows[1] }, { "world_place", 2 }, { "daily_place", 1 }, { "league_place", 2 },
