@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using ProtectedSystem;
@@ -51,16 +52,30 @@ public class AppTests : GameTest
         Assert.True(items[4].Locked.activeSelf && items[9].Locked.activeSelf);
         Assert.Equal("LNG_CHARACTER_5\nlng_user_daily", items[4].Desc.text);
 
-        items[1].OnClick();
-        Assert.True(items[1].Selected.activeSelf);
-        Assert.False(items[0].Selected.activeSelf);
-        Assert.Equal(1, PlayerPrefs.GetInt("pa"));
-        items[4].OnClick();
-        Assert.False(items[4].Selected.activeSelf);
-        Assert.Contains("Log: Not access!", Log);
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            // The profile is saved under one locale and read back under another.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Engine.User.DailyWins = 2;
+            items[1].OnClick();
+            Assert.True(items[1].Selected.activeSelf);
+            Assert.False(items[0].Selected.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("pa"));
+            items[4].OnClick();
+            Assert.False(items[4].Selected.activeSelf);
+            Assert.Contains("Log: Not access!", Log);
 
-        StartGame();
-        Assert.Equal(1, Engine.User.Avatar.Id);
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            StartGame();
+            Assert.Equal(1, Engine.User.Avatar.Id);
+            Assert.Equal(2, Engine.User.DailyWins);
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -234,6 +249,8 @@ public class AppTests : GameTest
         var p = new ProtectedParameter();
         p.Value = 300;
         Assert.True(p.IsValid);
+        typeof(ProtectedParameter).GetField("_value", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(p, 999);
+        Assert.Equal(300, p.Value);
         var bytes = (byte[])typeof(ProtectedParameter).GetField("_bValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p);
         bytes[0] ^= 0xFF;
         Assert.False(p.IsValid);

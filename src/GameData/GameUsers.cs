@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 namespace GameData
 {
@@ -195,9 +196,8 @@ namespace GameData
             PlayerPrefs.SetInt("ResetCount", ResetCount);
             PlayerPrefs.SetInt("HelpCount", HelpCount);
 
-            // Stored as a culture-dependent short date and read back with DateTime.Parse, so a
-            // locale change can make it unreadable.
-            PlayerPrefs.SetString("pd", Day.ToShortDateString());
+            // Stored in one fixed form, so a locale change can't make it unreadable.
+            PlayerPrefs.SetString("pd", Day.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
 
             PlayerPrefs.Save();
 		}
@@ -215,13 +215,15 @@ namespace GameData
             HelpCount = PlayerPrefs.GetInt("HelpCount", 0);
 
 			if(PlayerPrefs.HasKey("pd"))
-                Day = DateTime.Parse(PlayerPrefs.GetString ("pd"));
+            {
+                // Older saves hold the device's own short date.
+                if (!DateTime.TryParseExact(PlayerPrefs.GetString ("pd"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out Day))
+                    Day = DateTime.Parse(PlayerPrefs.GetString ("pd"));
+            }
 			else
                 Day = DateTime.UtcNow;
 
-            // Compares only day of year, so the same date a year apart does not reset the daily
-            // count.
-            if(Day.DayOfYear != DateTime.UtcNow.DayOfYear)
+            if(Day.Date != DateTime.UtcNow.Date)
             {
                 Day = DateTime.UtcNow;
                 DailyWins = 0;
@@ -236,7 +238,7 @@ namespace GameData
         {
             Wins++;
 
-            if (Day.DayOfYear != DateTime.UtcNow.DayOfYear)
+            if (Day.Date != DateTime.UtcNow.Date)
             {
                 Day = DateTime.UtcNow;
                 DailyWins = 0;

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ProtectedSystem
 {
 	/// <summary>
-	/// Holds an int with a byte copy and a masked copy; reads compare the two to detect edits made
+	/// Holds an int with a byte copy and a masked copy; reads compare the three to detect edits made
 	/// outside the setter.
 	/// </summary>
 	public class ProtectedParameter:IProtectedPrefs
@@ -31,7 +31,7 @@ namespace ProtectedSystem
 		public void Init()
 		{
 			// Integer Random.Range excludes the upper bound, so the mask is 0..254. A zero mask
-			// makes every masked byte zero, so the check always passes.
+			// makes every masked byte zero, so only the int and byte copies are compared.
 			_control=(byte)UnityEngine.Random.Range(0, 255);
 		}
 
@@ -74,7 +74,8 @@ namespace ProtectedSystem
 		{
 			get
 			{
-				if (_bValueControl[0]!=(byte) (_bValue[0]&_control) ||
+				if (_value!=_bValue[0]+(_bValue[1]<<8)+(_bValue[2] <<16)+(_bValue[3]<<24) ||
+					_bValueControl[0]!=(byte) (_bValue[0]&_control) ||
 					_bValueControl[1]!=(byte) (_bValue[1]&_control) ||
 					_bValueControl[2]!=(byte) (_bValue[2]&_control) ||
 					_bValueControl[3]!=(byte) (_bValue[3]&_control) )
