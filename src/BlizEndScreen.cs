@@ -117,13 +117,12 @@ public class BlizEndScreen : BaseScreen
     private void UpdateTime(UILabel lbl, int time)
     {
         Debug.Log("Time: " + time);
-        // The time is in hundredths, so 7534 shows as 1:15.34. {3:0} does not pad, so 5 hundredths
-        // prints as .5.
+        // The time is in hundredths, so 7534 shows as 1:15.34 and 5 hundredths as .05.
         var ss = time % 100;
         var s = time / 100;
         var m = s / 60;
         s = s % 60;
 
-        lbl.text = string.Format("{0}: {1}:{2:00}.{3:0}", Localization.Get("lng_bliz_time"), m, s, ss);
+        lbl.text = string.Format("{0}: {1}:{2:00}.{3:00}", Localization.Get("lng_bliz_time"), m, s, ss);
     }
 }

@@ -474,7 +474,7 @@ public class Engine : MonoBehaviour {
 	
 	public static string ConvertTime(float time)
 	{
-		return (int)(time / 60.0f) + ":" + (time % 60.0f).ToString ("00");
+		return (int)(time / 60.0f) + ":" + ((int)(time % 60.0f)).ToString ("00");
 	}
 
 	[ContextMenu("ResetTournament")]

@@ -39,7 +39,7 @@ public class UIControlsShower : MonoBehaviour
         {
             _time += Time.deltaTime;
             for (int i = 0; i < Settings.Length; i++)
-                if (i < _max && Settings[i].Delay < _time && !Settings[i].Control.activeSelf)
+                if (i < _max && Settings[i].Delay <= _time && !Settings[i].Control.activeSelf)
                     Settings[i].Control.SetActive(true);
             // Reveals stop once the longest delay has passed.
             if (_disable <= _time)
