@@ -848,14 +848,14 @@ public class Battle : MonoBehaviour
 
     /// <summary>
     /// Cells are indexed column by column, with index = x * Height + y. For example, with Height 7,
-    /// index 9 is x = 1, y = 2. The local names are swapped.
+    /// index 9 is x = 1, y = 2.
     /// </summary>
     BattleItem GetItem(int index)
     {
-        int cellY = index / Height;
-        int cellX = index % Height;
+        int cellX = index / Height;
+        int cellY = index % Height;
 
-        return Boxes[cellY, cellX];
+        return Boxes[cellX, cellY];
     }
 
     public void SaveLevel()
