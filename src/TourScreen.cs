@@ -22,8 +22,7 @@ public class TourScreen : BaseScreen
         _lastFish = -1;
         _lastTime = 1;
         _lastTour = -1;
-        bool access = GameData.Tournament.Access;
-        NotEnoughFish.SetActive(!access);
+        NotEnoughFish.SetActive(!GameData.Tournament.Access);
         GoogleAnalyticsV4.instance.LogScreen("Online");
         Engine.ShowPromoAds();
     }
@@ -56,11 +55,11 @@ public class TourScreen : BaseScreen
             int time = (int)(Engine.TournamentTimeLeft - Time.time);
             // The three fields come out as hours, minutes and seconds: 3725 seconds shows
             // "1:02:05".
-            int hour = time / 60;
-            int days = hour / 60;
-            hour %= 60;
+            int minutes = time / 60;
+            int hours = minutes / 60;
+            minutes %= 60;
             time %= 60;
-            TourTime.text = string.Format("{0}:{1:00}:{2:00}", days, hour, time);
+            TourTime.text = string.Format("{0}:{1:00}:{2:00}", hours, minutes, time);
         }
     }
     public void OnAddFish()
