@@ -2,7 +2,8 @@ using UnityEngine;
 
 
 /// <summary>
-/// Stage picker. Stage index N unlocks at N*15 stars, and swipes or Next/Prev slide between stages.
+/// Stage picker. Stage index N unlocks at N*UNLOCK_STAGE_STARS stars, and swipes or Next/Prev slide
+/// between stages.
 /// </summary>
 public class StageScreen : BaseScreen
 {
@@ -123,13 +124,13 @@ public class StageScreen : BaseScreen
         if(Index>0 && levels.Length>0)
         {
             int sc = GameData.Game.Stars;
-            active = sc >= Index*15;
+            active = sc >= Index*GameData.Game.UNLOCK_STAGE_STARS;
             if (!active)
             {
                 PopupStars.text = sc.ToString();
-                PopupMaxStars.text = (Index * 15).ToString();
+                PopupMaxStars.text = (Index * GameData.Game.UNLOCK_STAGE_STARS).ToString();
                 Popup.SetActive(true);
-                StarFill.fillAmount = (float)sc/(Index*15);
+                StarFill.fillAmount = (float)sc/(Index*GameData.Game.UNLOCK_STAGE_STARS);
                 return;
             }
         }

@@ -36,8 +36,8 @@ public class VictoryScreen : BaseScreen
         
         GameData.Level nextLevel = Battle.Level.Next;
         // Returns to the stage list when this is the last level, the next stage lacks
-        // StageIndex*15 stars, or the next level sits in another stage.
-        if (nextLevel == null || GameData.Game.Stars < nextLevel.StageIndex*15 || nextLevel.StageIndex != Battle.Level.StageIndex)
+        // StageIndex*UNLOCK_STAGE_STARS stars, or the next level sits in another stage.
+        if (nextLevel == null || GameData.Game.Stars < nextLevel.StageIndex*GameData.Game.UNLOCK_STAGE_STARS || nextLevel.StageIndex != Battle.Level.StageIndex)
         {
             UI.ShowScreen("StageScreen");
             return;

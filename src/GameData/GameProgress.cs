@@ -6,7 +6,7 @@ namespace GameData
 	public class Game
 	{
 		/// <summary>
-		/// Threshold of total stars compared elsewhere to open a stage.
+		/// Stars per stage index needed to open a stage: stage N opens at N times this total.
 		/// </summary>
 		public const int UNLOCK_STAGE_STARS = 15;
 		
