@@ -40,30 +40,30 @@ public class BlizEndScreen : BaseScreen
         P2Name.text = EName;
 
         // Elapsed time in hundredths of a second. For example, 12.34 s gives 1234.
-        var bonusTime = (int) ((Time.time - Battle.StartLevelTime) * 100);
+        var time = (int) ((Time.time - Battle.StartLevelTime) * 100);
         // Each move under target is worth 300, plus a base of 1000. Time, restarts and undo steps
         // are subtracted from 3000 each, and any of these terms can go negative.
-        var bonusMoves = (Battle.TargetMoves - Battle.CurrentMoves) * 300 + 1000;
-        bonusMoves += 3000 - bonusTime;
-        bonusMoves += 3000 - Battle.RestartCount * 100;
-        bonusMoves += 3000 - Battle.BackwardCount * 20;
+        var score = (Battle.TargetMoves - Battle.CurrentMoves) * 300 + 1000;
+        score += 3000 - time;
+        score += 3000 - Battle.RestartCount * 100;
+        score += 3000 - Battle.BackwardCount * 20;
 
         // The opponent's time falls between 80% and 150% of the player's. The upper bound is
         // exclusive for integer Range.
-        var ep1Time = UnityEngine.Random.Range((bonusTime * 4) / 5, (bonusTime * 3) / 2);
+        var ep1Time = UnityEngine.Random.Range((time * 4) / 5, (time * 3) / 2);
         // In about one match in three the opponent takes more moves than the target. Otherwise it
         // matches the target.
         var ep1Moves = UnityEngine.Random.Range(0, 3) == 0 ? UnityEngine.Random.Range(Mathf.Min(Battle.CurrentMoves, Battle.TargetMoves), (Battle.TargetMoves * 5) / 4) : Battle.TargetMoves;
         var ep1Restart = UnityEngine.Random.Range(0, (Battle.RestartCount * 5) / 4);
         var ep1Backward = UnityEngine.Random.Range(0, (Battle.BackwardCount * 5) / 4);
 
-        var bonusEp1Moves = (Battle.TargetMoves - ep1Moves) * 300 + 1000;
-        bonusEp1Moves += 3000 - ep1Time;
-        bonusEp1Moves += 3000 - ep1Restart * 100;
-        bonusEp1Moves += 3000 - ep1Backward*20;
+        var ep1Score = (Battle.TargetMoves - ep1Moves) * 300 + 1000;
+        ep1Score += 3000 - ep1Time;
+        ep1Score += 3000 - ep1Restart * 100;
+        ep1Score += 3000 - ep1Backward*20;
 
         // A tie goes to the player.
-        if (bonusMoves >= bonusEp1Moves)
+        if (score >= ep1Score)
         {
             WinnerAvatar.mainTexture = P1Avatar.mainTexture;
             WinnerName.text = P1Name.text;
@@ -76,7 +76,7 @@ public class BlizEndScreen : BaseScreen
             // The leaderboard is reported only when signed in. The server submissions always run.
             if (Social.localUser.authenticated)
             {
-                Social.ReportScore(bonusMoves, "BLITZ_LEADERBOARD_ID", null);
+                Social.ReportScore(score, "BLITZ_LEADERBOARD_ID", null);
             }
             Server.SubmitBlitzScore();
             Server.SubmitProgress();
@@ -102,13 +102,13 @@ public class BlizEndScreen : BaseScreen
 
             UpdateTime(P2Time, ep1Time);
             P2Moves.text = Localization.Get("lng_bliz_moves") + ": " + ep1Moves;
-            P2Score.text = Localization.Get("lng_bliz_score") + ": " + bonusEp1Moves;
+            P2Score.text = Localization.Get("lng_bliz_score") + ": " + ep1Score;
             
         }
 
-        UpdateTime(P1Time, bonusTime);
+        UpdateTime(P1Time, time);
         P1Moves.text = Localization.Get("lng_bliz_moves") + ": " + Battle.CurrentMoves;
-        P1Score.text = Localization.Get("lng_bliz_score") + ": " + bonusMoves;
+        P1Score.text = Localization.Get("lng_bliz_score") + ": " + score;
 
         Engine.User.Save();
 
