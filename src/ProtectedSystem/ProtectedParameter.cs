@@ -113,13 +113,13 @@ namespace ProtectedSystem
 			var key=ProtectedTools.DencryptString(value);
 			if (key.Length<9) return;
 
-			int value1=key[1]+(key[2]<<8)+(key[3]<<16)+(key[4]<<24);
+			int decoded=key[1]+(key[2]<<8)+(key[3]<<16)+(key[4]<<24);
 			if ((key[1]&key[0])!=key[5] ||
 				(key[2]&key[0])!=key[6] ||
 				(key[3]&key[0])!=key[7] ||
 				(key[4]&key[0])!=key[8]) return;
 
-			Value=value1;
+			Value=decoded;
 		}
 
 		public void Load(string key)
