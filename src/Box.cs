@@ -141,19 +141,19 @@ public class Box : BattleItem
         _direction = "MoveToLeft";
         Animated = true;
 
-        int xBox = Prev.x - x;
-        int yBox = Prev.y - y;
+        int dx = Prev.x - x;
+        int dy = Prev.y - y;
 
-        if (xBox > 0)
+        if (dx > 0)
             _direction = "MoveToLeft";
         else
-            if (xBox < 0)
+            if (dx < 0)
             _direction = "MoveToRight";
         else
-                if (yBox > 0)
+                if (dy > 0)
             _direction = "MoveToBottom";
         else
-                    if (yBox < 0)
+                    if (dy < 0)
             _direction = "MoveToTop";
 
         // The new colour is applied straight away, and the sprite is then offset back to the first
