@@ -26,13 +26,13 @@ public class BlizStartScreen : BaseScreen
         P1Lose.text = Localization.Get("lng_bliz_lose") + ": " + Engine.User.Lose;
         P1Achive.text = Localization.Get("lng_bliz_achive") + ": " + Engine.User.Achivements + "/" + GameData.Achievements.Items.Length;
 
-        var r = UnityEngine.Random.Range(10, 500);
-        var l = UnityEngine.Random.Range(500, 1500);
-        // The opponent's wins fall between r and l, which keeps them between 10 and 1499.
-        var w = UnityEngine.Random.Range(r, l);
+        var low = UnityEngine.Random.Range(10, 500);
+        var high = UnityEngine.Random.Range(500, 1500);
+        // The opponent's wins fall between low and high, which keeps them between 10 and 1499.
+        var wins = UnityEngine.Random.Range(low, high);
 
-        P2Victory.text = Localization.Get("lng_bliz_win") + ": " + w;
-        P2Lose.text = Localization.Get("lng_bliz_lose") + ": " + UnityEngine.Random.Range(w / 2, (w * 3) / 2);
+        P2Victory.text = Localization.Get("lng_bliz_win") + ": " + wins;
+        P2Lose.text = Localization.Get("lng_bliz_lose") + ": " + UnityEngine.Random.Range(wins / 2, (wins * 3) / 2);
         P2Achive.text = Localization.Get("lng_bliz_achive") + ": " + UnityEngine.Random.Range(0, GameData.Achievements.Items.Length) +
                         "/" + GameData.Achievements.Items.Length;
 
